@@ -121,10 +121,8 @@ public class finish : MonoBehaviour
             print("first time beating lvl! " + this.bestTimeToDisplay);
         } else {
             if (this.bestTime > tmp2) {
-                // This formats the stored best before it is overwritten, so the display shows the
-                // previous best.
-                this.bestTimeToDisplay = gamePlayManager.FormatTime(this.bestTime);
                 this.bestTime = tmp2;
+                this.bestTimeToDisplay = gamePlayManager.FormatTime(this.bestTime);
                 PlayerPrefs.SetFloat("lvl" + tmp1 + "bestTime", tmp2);
                 print("new best time! " + this.bestTimeToDisplay);
                 GameObject.Find("_manager").SendMessage("SaveRecording", tmp1);
@@ -134,6 +132,9 @@ public class finish : MonoBehaviour
                 this.bestTimeToDisplay = gamePlayManager.FormatTime(this.bestTime);
                 gamePlayManager.hideNewBestIcon();
             }
+        }
+        if (PlayerPrefs.GetInt("levelUnlocked") < UnityBuiltins.parseInt(tmp1) + 1) {
+            PlayerPrefs.SetInt("levelUnlocked", UnityBuiltins.parseInt(tmp1) + 1);
         }
         gamePlayManager.lvlTimeForTwitter = string.Empty + tmp3;
         gamePlayManager.winTimeDisplay.Text = string.Empty + tmp3;

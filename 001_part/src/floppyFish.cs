@@ -44,11 +44,11 @@ public class floppyFish : MonoBehaviour
     public virtual IEnumerator Start()
     {
         int diceRoll = UnityEngine.Random.Range(0, 10);
-        if (diceRoll > 5)
+        if (diceRoll > 5 && this.audio)
         {
             this.audio.PlayOneShot(this.yelp1);
         }
-        else
+        else if (this.audio)
         {
             this.audio.PlayOneShot(this.yelp2);
         }

@@ -37,6 +37,7 @@ public class globalManager : MonoBehaviour {
 		if (hasPlayed) {
 			Destroy (gameObject) ;
 		}
+		hasPlayed = true ;
 		liteVersion = pubLiteVersion ;
 	}
 	

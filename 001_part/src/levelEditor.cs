@@ -354,7 +354,7 @@ public class levelEditor : MonoBehaviour
 					var spawnObj = GameObject.Find("spawnPoint(Clone)");
 					if(spawnObj){
 						print("already placed spawn");
-						// Returning here leaves OnGUI before EndArea is called.
+						GUILayout.EndArea();
 						return;
 					}
 					placingSpawn = true;
@@ -364,6 +364,7 @@ public class levelEditor : MonoBehaviour
 					var finishObj = GameObject.Find("finishPoint(Clone)");
 					if(finishObj){
 						print("already placed finish");
+						GUILayout.EndArea();
 						return;
 					}
 					placingFinish = true;
@@ -422,10 +423,10 @@ public class levelEditor : MonoBehaviour
 					print("bamwam"); bam = true;
 				}
 				if(!bam){
-					// The header is dropped only when it matches the current level and author
-					// names exactly; after a rename the old header line stays in existingMesh and
-					// is written out again under the new one.
-					if(line+"" == "<level name=\"" + editorLevelName + "\" author=\"" + editorLevelAuthor + "\">"){
+					// Every level header is dropped, whatever names it carries; shape IDs go on
+					// from the highest already in the level.
+					if(line.Trim().StartsWith("<meshID>")){ meshCount = Mathf.Max(meshCount, UnityBuiltins.parseInt(line.Trim().Substring(8))); }
+					if(line.StartsWith("<level ")){
 						print("bamwam2"); //this is for the header that we remove
 					}else{
 						// Lines are rejoined with a bare carriage return, the same separator the
@@ -558,8 +559,6 @@ public class levelEditor : MonoBehaviour
 		System.IO.StreamWriter sr = System.IO.File.CreateText(file);
 		string finalStream = "";
 		
-		// meshCount starts at 0 for each editor session and is never read back from the file. With
-		// an existing level, new IDs restart at 1 and can repeat IDs already in existingMesh.
 		meshCount++; //have to increment mesh id
 		
 		finalStream += existingMesh;

@@ -40,8 +40,7 @@ public class rubberWheel : MonoBehaviour
         volumeEaseRate = 0.5f;
         motorSlowRate = 0.005f;
         lightChangeRate = 0.05f;
-        // Color takes values from 0 to 1, so these components lie far outside that range.
-        goColor = new Color(6, 203, 255);
+        goColor = new Color(6 / 255f, 203 / 255f, 255 / 255f);
         idleColor = Color.white;
         brakeColor = Color.yellow;
     }
@@ -86,9 +85,10 @@ public class rubberWheel : MonoBehaviour
     {
         isBraking = true;
         lessLight();
-        if ((bool)this.bikeSpeaker)
+        if ((bool)this.bikeSpeaker && !slowing)
         {
             slowing = true;
+            StartCoroutine(slowMotor());
         }
     }
 
@@ -309,9 +309,6 @@ public class rubberWheel : MonoBehaviour
             // The pitch follows the wheel spin; an angular speed of 20 gives pitch 1.
             this.bikeSpeaker.pitch = this.thisRigidbody.angularVelocity.magnitude * 2 / 40;
         }
-        // A new coroutine starts every frame; while slowing is set, each one lowers the pitch on
-        // its own, so the pitch drops faster the more of them are running.
-        StartCoroutine(slowMotor());
     }
 
     public virtual IEnumerator slowMotor()

@@ -418,6 +418,8 @@ public class ControllerMenuInput : MonoBehaviour {
 	
 	void ToggleMute(){
 		
+		PlayerPrefs.SetInt("muteSetting", 1 - PlayerPrefs.GetInt("muteSetting"));
+		ConfigureMute();
 	}
 	
 	void ConfigureMute(){
