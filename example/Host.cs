@@ -52,7 +52,6 @@ public static class Host
 		for (int i = 0; i < count; i++) {
 			OuyaInput.BeginFrame ();
 			Engine.Frame ();
-			OuyaInput.EndFrame ();
 		}
 	}
 

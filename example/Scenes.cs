@@ -271,6 +271,8 @@ public static class Scenes
 		Add<LineRenderer> (Make ("nextLine"));
 		Add<LineRenderer> (Make ("lastLine"));
 		Shown ("cardboardBike", null);
-		Add<BoxCollider> (Make ("backdrop", null, -1)).size = new Vector3 (1, 100000, 100000);
+		var backdrop = Add<BoxCollider> (Make ("backdrop", null, -1));
+		backdrop.size = new Vector3 (1, 100000, 100000);
+		backdrop.isTrigger = true;
 	}
 }

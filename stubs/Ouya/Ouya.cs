@@ -5,18 +5,17 @@ using System.Collections.Generic;
 
 public static class OuyaInput
 {
-	static HashSet<string> held = new HashSet<string> (), before = new HashSet<string> (), pressed = new HashSet<string> ();
+	static HashSet<string> held = new HashSet<string> (), fresh = new HashSet<string> (), pressed = new HashSet<string> ();
 	public static Dictionary<string, float> axes = new Dictionary<string, float> ();
 
 	public static bool GetButton (string name) { return held.Contains (name); }
 	public static bool GetButtonDown (string name) { return pressed.Contains (name); }
 	public static float GetAxis (string name) { float v; return axes.TryGetValue (name, out v) ? v : 0; }
 
-	public static void SetButton (string name, bool down) { if (down) held.Add (name); else held.Remove (name); }
-	/// <summary>Called by the host before and after each frame, so a press counts down for one frame.</summary>
-	public static void BeginFrame () { pressed = new HashSet<string> (held); pressed.ExceptWith (before); }
-	public static void EndFrame () { before = new HashSet<string> (held); }
-	public static void Reset () { held.Clear (); before.Clear (); pressed.Clear (); axes.Clear (); }
+	public static void SetButton (string name, bool down) { if (!down) held.Remove (name); else if (held.Add (name)) fresh.Add (name); }
+	/// <summary>Called by the host before each frame: a button that went down since counts as pressed in it.</summary>
+	public static void BeginFrame () { pressed = fresh; fresh = new HashSet<string> (); }
+	public static void Reset () { held.Clear (); fresh.Clear (); pressed.Clear (); axes.Clear (); }
 }
 
 public static class OuyaBridge

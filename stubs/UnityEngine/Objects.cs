@@ -300,7 +300,6 @@ namespace UnityEngine
 				GUI.EndBehaviour ();
 			}
 			FlushDestroys ();
-			Input.EndFrame ();
 			if (pendingLevel.HasValue) LoadScene (pendingLevel.Value);
 		}
 

@@ -20,7 +20,7 @@ namespace UnityEngine
 	/// <summary>Keys, mouse buttons, the mouse, touches and the accelerometer, as the host sets them.</summary>
 	public static class Input
 	{
-		static HashSet<KeyCode> held = new HashSet<KeyCode> (), before = new HashSet<KeyCode> (), pressed = new HashSet<KeyCode> ();
+		static HashSet<KeyCode> held = new HashSet<KeyCode> (), fresh = new HashSet<KeyCode> (), pressed = new HashSet<KeyCode> ();
 		public static Vector3 mousePosition, acceleration;
 		public static Touch[] touches = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
@@ -28,12 +28,12 @@ namespace UnityEngine
 		public static bool GetKeyDown (KeyCode key) { return pressed.Contains (key); }
 		public static bool GetMouseButtonDown (int button) { return pressed.Contains (KeyCode.Mouse0 + button); }
 
-		public static void SetKey (KeyCode key, bool down) { if (down) held.Add (key); else held.Remove (key); }
-		internal static void BeginFrame () { pressed = new HashSet<KeyCode> (held.Except (before)); }
-		internal static void EndFrame () { before = new HashSet<KeyCode> (held); }
+		/// <summary>A key that goes down counts as pressed in the next frame.</summary>
+		public static void SetKey (KeyCode key, bool down) { if (!down) held.Remove (key); else if (held.Add (key)) fresh.Add (key); }
+		internal static void BeginFrame () { pressed = fresh; fresh = new HashSet<KeyCode> (); }
 		internal static void Reset ()
 		{
-			held.Clear (); before.Clear (); pressed.Clear ();
+			held.Clear (); fresh.Clear (); pressed.Clear ();
 			mousePosition = acceleration = Vector3.zero;
 			touches = new Touch[0];
 		}
