@@ -66,7 +66,7 @@ public static class Scenes
 			bike = Make ("FishBike");
 			Add<Rigidbody> (bike);
 			Add<SphereCollider> (bike).radius = 1.5f;
-			var engine = Add<AudioSource> (bike);
+			Add<AudioSource> (bike);
 			var rb = Add<rubberbike> (bike);
 			var input = Add<InputManager> (bike);
 			var wheels = new GameObject[2];
@@ -79,8 +79,7 @@ public static class Scenes
 				Add<SphereCollider> (wheels [i]).radius = 1.5f;
 				var wheel = Add<rubberWheel> (wheels [i]);
 				wheel.powerLight = Add<Light> (wheels [i]);
-				Add<AudioSource> (wheels [i]);
-				wheel.bikeSpeaker = engine;
+				wheel.bikeSpeaker = Add<AudioSource> (wheels [i]);
 				wheel.isRear = i == 1;
 				Shown ("wheelSprite", wheels [i].transform);
 			}
@@ -189,8 +188,11 @@ public static class Scenes
 		Add<Camera> (cam);
 		Add<gameCamScript> (cam).camPointer = pointer.transform;
 
-		foreach (var side in new [] { "nudgeEffectLeft", "nudgeEffectRight" })
-			Add<nudgeEffect> (Shown (side, null)).isLeft = side == "nudgeEffectLeft";
+		foreach (var side in new [] { "nudgeEffectLeft", "nudgeEffectRight" }) {
+			var pulse = Add<nudgeEffect> (Shown (side, null));
+			pulse.isLeft = side == "nudgeEffectLeft";
+			pulse.transform.localScale = new Vector3 (0.4f, 1, 0.4f);
+		}
 		return gm;
 	}
 

@@ -150,13 +150,6 @@ public class JobTests : Play
 		Assert.Equal (0, PlayerPrefs.GetInt ("HasMainUnlock"));
 	}
 
-	public static void DrawLevel ()
-	{
-		Do ("wait 2", "type 1 MyLevel", "click OK!", "wait 1", "type 1 Me", "click OK!", "wait 1");
-		foreach (var point in new [] { "300 300", "900 300", "900 150", "300 150", "302 302" }) Do ("mouse " + point, "tap Mouse0");
-		Do ("wait 2", "click Place Spawn", "wait 1", "mouse 400 400", "tap Mouse0", "wait 2");
-	}
-
 	[Fact]
 	public void TheEditorSavesALevelThatIsTestedAndReopened ()
 	{
