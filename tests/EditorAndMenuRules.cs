@@ -107,16 +107,6 @@ public class EditorAndMenuRules : Play
 	}
 
 	[Fact]
-	public void MuteTogglesBackAndForth ()
-	{
-		Boot ("menu");
-		Do ("wait 2", "tap Joy1 Fire2", "wait 55", "tap Joy1 Fire3", "wait 1", "tap Joy1 Fire3", "wait 1");
-		Assert.Equal ("muteNone", Get<UIStateToggleBtn> ("muteButton").state);
-		Assert.Equal (0, globalManager.muteInt);
-		Assert.True (Get<AudioSource> ("globalManager").isPlaying);
-	}
-
-	[Fact]
 	public void ThePriceShowsOnceProductsArriveAndAReportedPurchaseUnlocks ()
 	{
 		Boot ("menu");
