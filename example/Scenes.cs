@@ -123,16 +123,21 @@ public static class Scenes
 		Add<globalManager> (g);
 	}
 
+	/// <summary>"panelManger" with its panels; the first is brought in.</summary>
+	static GameObject Panels (params string[] names)
+	{
+		var panels = Make ("panelManger");
+		foreach (var name in names) Make (name, panels.transform).active = name == names [0];
+		Add<UIPanelManager> (panels).current = names [0];
+		return panels;
+	}
+
 	static SpriteText Text (string name, Transform parent) { return Add<SpriteText> (Make (name, parent)); }
 
 	/// <summary>What the game scene and the editor share: the manager, panels, level node and play camera.</summary>
 	static gameplayManager Manager (bool inEditor)
 	{
-		var panels = Make ("panelManger");
-		var panelManager = Add<UIPanelManager> (panels);
-		foreach (var name in new [] { "playingPanel", "pausePanel", "winPanel", "deadPanel", "failPanel" })
-			Make (name, panels.transform).active = name == "playingPanel";
-		panelManager.current = "playingPanel";
+		var panels = Panels ("playingPanel", "pausePanel", "winPanel", "deadPanel", "failPanel");
 		Transform win = panels.transform.Find ("winPanel"), fail = panels.transform.Find ("failPanel"), pause = panels.transform.Find ("pausePanel");
 
 		var managerObject = Make ("_manager");
@@ -200,17 +205,13 @@ public static class Scenes
 	public static void Menu ()
 	{
 		GlobalManager ();
-		var panels = Make ("panelManger");
-		var panelManager = Add<UIPanelManager> (panels);
-		foreach (var name in new [] { "mainMenuPanel", "levelSelectPanel", "levelSelectPanel2", "settingsPanel" })
-			Make (name, panels.transform).active = name == "mainMenuPanel";
-		panelManager.current = "mainMenuPanel";
+		var panels = Panels ("mainMenuPanel", "levelSelectPanel", "levelSelectPanel2", "settingsPanel");
 
 		var menu = Make ("menu");
 		var input = Add<ControllerMenuInput> (menu);
 		var purchases = Add<PurchaseManager> (menu);
 		Add<levelPicker> (menu);
-		input.panelMgr = panelManager;
+		input.panelMgr = panels.GetComponent<UIPanelManager> ();
 		input.buttonHighlight = Shown ("buttonHighlight", null).transform;
 		input.buttonHighlight.position = new Vector3 (-3.800975f, 4.217713f, -3.56102f);
 		input.uiSounds = Make ("uiSounds");

@@ -9,7 +9,7 @@ public class SpriteText : MonoBehaviour
 
 public class UIButton : MonoBehaviour
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, DISABLED }
 	public object Data;
 	public CONTROL_STATE controlState;
 	public void SetControlState (CONTROL_STATE state) { controlState = state; }

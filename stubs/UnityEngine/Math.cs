@@ -10,7 +10,6 @@ namespace UnityEngine
 		public Vector2 (float x, float y) { this.x = x; this.y = y; }
 		public float magnitude { get { return (float)Math.Sqrt (x * x + y * y); } }
 		public static float Distance (Vector2 a, Vector2 b) { return (a - b).magnitude; }
-		public static Vector2 operator + (Vector2 a, Vector2 b) { return new Vector2 (a.x + b.x, a.y + b.y); }
 		public static Vector2 operator - (Vector2 a, Vector2 b) { return new Vector2 (a.x - b.x, a.y - b.y); }
 		public static bool operator == (Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
 		public static bool operator != (Vector2 a, Vector2 b) { return !(a == b); }
@@ -122,7 +121,6 @@ namespace UnityEngine
 		public static float Clamp (float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01 (float v) { return Clamp (v, 0, 1); }
 		public static float Lerp (float a, float b, float t) { return a + (b - a) * Clamp01 (t); }
-		public static float Max (float a, float b) { return Math.Max (a, b); }
 		public static int Max (int a, int b) { return Math.Max (a, b); }
 	}
 
@@ -170,5 +168,5 @@ namespace UnityEngine
 
 	public enum Space { World, Self }
 	public enum ForceMode { Force, Impulse }
-	public enum KeyCode { None, Return, Space, Escape, Slash, C, J, P, V, UpArrow, DownArrow, RightArrow, LeftArrow, RightShift, LeftShift, Mouse0, Mouse1 }
+	public enum KeyCode { None, Return, Slash, C, J, P, V, UpArrow, DownArrow, RightArrow, LeftArrow, RightShift, Mouse0 }
 }
