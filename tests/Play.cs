@@ -9,7 +9,7 @@ using UnityEngine;
 
 public class Play : IDisposable
 {
-	protected string data = Path.Combine (Path.GetTempPath (), "fishbike-" + Guid.NewGuid ().ToString ("N"));
+	protected string data = Path.Combine (Path.GetTempPath (), "levels-" + Guid.NewGuid ().ToString ("N"));
 
 	public Play ()
 	{
