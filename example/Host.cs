@@ -47,7 +47,7 @@ public static class Host
 		Engine.LoadScene (scene == "game" ? 1 : scene == "editor" ? 2 : 0);
 	}
 
-	public static void Frames (int count)
+	static void Frames (int count)
 	{
 		for (int i = 0; i < count; i++) {
 			OuyaInput.BeginFrame ();
@@ -97,7 +97,7 @@ public static class Host
 	}
 
 	/// <summary>Prints what a player would see.</summary>
-	public static void Show ()
+	static void Show ()
 	{
 		var live = Engine.Live ().Where (g => g.activeInHierarchy).ToArray ();
 		foreach (var panels in live.Select (g => g.GetComponent<UIPanelManager> ()).Where (p => p))

@@ -103,7 +103,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } }
 		public Renderer renderer { get { return go.renderer; } }
 		public AudioSource audio { get { return go.audio; } }
 		public Rigidbody rigidbody { get { return go.rigidbody; } }
@@ -112,8 +111,6 @@ namespace UnityEngine
 		public T GetComponent<T> () where T : Component { return go.GetComponent<T> (); }
 		public Component GetComponentInChildren (Type type) { return go.GetComponentInChildren (type); }
 		public T[] GetComponentsInChildren<T> () where T : Component { return go.GetComponentsInChildren<T> (); }
-		public void SendMessage (string methodName) { go.SendMessage (methodName); }
-		public void SendMessage (string methodName, object value) { go.SendMessage (methodName, value); }
 		internal virtual Component Copy () { return (Component)MemberwiseClone (); }
 	}
 
@@ -202,7 +199,8 @@ namespace UnityEngine
 			Debug.LogError ("Level '" + name + "' couldn't be loaded because it has not been added to the build settings.");
 		}
 
-		/// <summary>Destroys all but the kept objects, builds the scene and tells the survivors.</summary>
+		/// <summary>Destroys all but the kept objects, builds the scene (the Awake of every component it adds waits until it is
+		/// built) and tells the survivors.</summary>
 		public static void LoadScene (int index)
 		{
 			pendingLevel = null;
@@ -211,22 +209,17 @@ namespace UnityEngine
 			coroutines.RemoveAll (c => !c.owner);
 			invokes.RemoveAll (i => !i.owner);
 			Application.loadedLevel = index;
-			Build (sceneBuilders [index]);
+			awakeQueue = new List<MonoBehaviour> ();
+			try { sceneBuilders [index] (); } finally {
+				var built = awakeQueue;
+				awakeQueue = null;
+				Awaken (built.ToArray ());
+			}
 			foreach (var g in survivors)
 				foreach (var b in g.components.OfType<MonoBehaviour> ().ToArray ()) {
 					MethodInfo m = FindMethod (b.GetType (), "OnLevelWasLoaded");
 					if (m != null) CallMethod (b, m, m.GetParameters ().Length == 0 ? null : new object[] { index });
 				}
-		}
-
-		/// <summary>Runs a builder; the Awake of every component it adds waits until it is done.</summary>
-		public static void Build (Action builder)
-		{
-			bool outer = awakeQueue == null;
-			if (outer) awakeQueue = new List<MonoBehaviour> ();
-			try { builder (); } finally {
-				if (outer) { var q = awakeQueue; awakeQueue = null; Awaken (q.ToArray ()); }
-			}
 		}
 
 		internal static void Awaken (IEnumerable<Component> list)

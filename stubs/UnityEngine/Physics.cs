@@ -49,7 +49,7 @@ namespace UnityEngine
 
 	public abstract class Collider : Component
 	{
-		public bool isTrigger, enabled = true;
+		public bool isTrigger;
 
 		public Rigidbody attachedRigidbody {
 			get {
@@ -197,7 +197,7 @@ namespace UnityEngine
 
 		static Collider[] Colliders ()
 		{
-			return Engine.Live ().Where (g => g.activeInHierarchy).SelectMany (g => g.components.OfType<Collider> ()).Where (c => c.enabled && !c.destroyed).ToArray ();
+			return Engine.Live ().Where (g => g.activeInHierarchy).SelectMany (g => g.components.OfType<Collider> ()).Where (c => !c.destroyed).ToArray ();
 		}
 
 		static bool Overlap (Collider a, Collider b)

@@ -14,7 +14,6 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public Vector2 position;
-		public int fingerId;
 	}
 
 	/// <summary>Keys, mouse buttons, the mouse, touches and the accelerometer, as the host sets them.</summary>
