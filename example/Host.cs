@@ -43,6 +43,10 @@ public static class Host
 		Engine.AddScene (1, "Game", Scenes.Game);
 		Engine.AddScene (2, "Editor", Scenes.Editor);
 		string scene = args.Length > 0 && !args [0].StartsWith ("--") ? args [0] : "menu";
+		if (scene == "game" && UnityScript.Lang.UnityBuiltins.parseInt (args [1]) > 10 && PlayerPrefs.GetInt ("HasMainUnlock") == 0) {
+			Console.WriteLine ("level " + args [1] + " needs the main unlock: the menu loads instead");
+			scene = "menu";
+		}
 		if (scene == "game") levelParser.levelName = args [1];
 		Engine.LoadScene (scene == "game" ? 1 : scene == "editor" ? 2 : 0);
 	}

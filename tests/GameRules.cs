@@ -115,9 +115,7 @@ public class GameRules : Play
 		NextLevel ();
 		Assert.Equal ("11", levelParser.levelName);
 		Assert.Equal (1, Application.loadedLevel);
-		Boot ("game", "21");
-		PlayerPrefs.SetInt ("HasMainUnlock", 1);
-		Do ("wait 2");
+		levelParser.levelName = "21";
 		NextLevel ();
 		Assert.Equal (0, Application.loadedLevel);
 	}

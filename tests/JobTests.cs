@@ -148,6 +148,10 @@ public class JobTests : Play
 		Do ("tap Joy1 Fire2", "wait 2");
 		Assert.Equal (new [] { "mainunlock" }, OuyaBridge.purchaseRequests);
 		Assert.Equal (0, PlayerPrefs.GetInt ("HasMainUnlock"));
+		Boot ("game", "11");
+		Do ("wait 2");
+		Assert.Equal (0, Application.loadedLevel);
+		Assert.Null (Bike);
 	}
 
 	[Fact]
