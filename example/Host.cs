@@ -115,6 +115,7 @@ public static class Host
 		if (GUI.widgets.Count > 0) Console.WriteLine ("gui: " + string.Join ("  ", GUI.widgets));
 		var bike = GameObject.Find ("FishBike(Clone)") ?? GameObject.Find ("crashedBike");
 		if (bike) Console.WriteLine ("bike: " + bike.name + " at " + bike.transform.position);
+		Console.WriteLine ("gravity: " + Physics.gravity);
 		Console.WriteLine ("prefs: " + string.Join (", ", PlayerPrefs.values.Select (p => p.Key + "=" + p.Value)));
 	}
 }

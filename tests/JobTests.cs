@@ -37,14 +37,16 @@ public class JobTests : Play
 	[Fact]
 	public void APickupCountsDownGivesACreditTurnsGravityAndShowsTheTime ()
 	{
-		Boot ("game", "1");
+		Boot ("game", "2");
 		Do ("wait 2");
-		Find ("ziplock(Clone)").GetComponent<ziplock> ().gravityDir = "up";
 		MoveBike (30, 4);
-		Assert.Equal ("0", Text ("ziplockCount"));
+		Assert.Equal ("1", Text ("ziplockCount"));
 		Assert.Equal (1, PlayerPrefs.GetInt ("currency"));
 		Assert.Equal (20, Physics.gravity.y);
 		Assert.Matches (@"^00:00\.\d\d$", Text ("checkpointText(Clone)"));
+		Assert.True (Find ("ziplock(Clone)").GetComponent<ziplock> ().geDn.active);
+		MoveBike (55, 12);
+		Assert.Equal (-20, Physics.gravity.y);
 		Assert.Null (Find ("ziplock(Clone)"));
 	}
 
@@ -254,6 +256,13 @@ public class JobTests : Play
 		Assert.True (cam.transform.localPosition.z < -7.9f);
 		Do ("hold C", "wait 10");
 		Assert.Equal (15, cam.minZoom, 3);
+		Boot ("game", "2");
+		Do ("wait 3");
+		MoveBike (30, 4);
+		Do ("wait 100");
+		cam = Get<gameCamScript> ("gameCam");
+		Assert.True (cam.upsideDown && cam.lookingRight);
+		Assert.True (cam.transform.localPosition.z < -7.9f);
 	}
 
 	[Fact]

@@ -51,7 +51,10 @@ public class levelParser : MonoBehaviour {
 			} else if (node.Name == "finish") {
 				place (finishPoint, node) ;
 			} else if (node.Name == "ziplock") {
-				place (ziplockBag, node) ;
+				var bag = place (ziplockBag, node) ;
+				if (node.Attributes["gravityDir"] != null) {
+					(bag.GetComponent (typeof(ziplock)) as ziplock).gravityDir = node.Attributes["gravityDir"].Value ;
+				}
 				ziplockCount++ ;
 			}
 		}
