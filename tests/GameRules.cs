@@ -85,6 +85,7 @@ public class GameRules : Play
 		Assert.Equal (Text ("winTime"), Text ("winBestTime"));
 		Assert.True (PlayerPrefs.GetFloat ("lvl1bestTime") < 1);
 		Assert.True (Find ("newBestIcon").active);
+		Assert.Equal ((long)(PlayerPrefs.GetFloat ("lvl1bestTime") * 100), GameCenterBinding.lastScores ["bestTime_Lvl1"]);
 		Assert.Equal (5, PlayerPrefs.GetInt ("levelUnlocked"));
 	}
 
@@ -98,6 +99,7 @@ public class GameRules : Play
 		Assert.Equal ("00:00.01", Text ("winBestTime"));
 		Assert.Equal (0.01f, PlayerPrefs.GetFloat ("lvl1bestTime"));
 		Assert.Null (Find ("newBestIcon"));
+		Assert.Empty (GameCenterBinding.lastScores);
 	}
 
 	static void NextLevel () { Get<levelParser> ("levelNode").nextLevel (); Do ("wait 1"); }

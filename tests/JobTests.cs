@@ -209,7 +209,6 @@ public class JobTests : Play
 		Boot ("game", "1");
 		Do ("wait 2");
 		FinishLevel ();
-		Manager.updateLeaderboardsLite (1);
 		long best = (long)(PlayerPrefs.GetFloat ("lvl1bestTime") * 100);
 		Assert.Equal (best, GameCenterBinding.lastScores ["bestTime_Lvl1"]);
 		Assert.InRange (GameCenterBinding.lastScores ["TW_bestTime_total"], best + 8 * 18000 - 1, best + 8 * 18000 + 1);

@@ -138,7 +138,7 @@ public class gameplayManager : MonoBehaviour {
 	}
 	
 	public void updateLeaderboards (int lvlNum) {
-
+		updateLeaderboardsLite (lvlNum) ;
 	}
 	
 	public void updateLeaderboardsLite (int lvlNum) {
