@@ -129,13 +129,26 @@ public class GameRules : Play
 		PlayerPrefs.SetInt ("currency", 99);
 		Do ("wait 2");
 		Crash ();
-		Do ("tap Joy1 Fire3", "wait 1");
+		Do ("wait 1", "tap Joy1 Fire3", "wait 1");
 		Assert.Equal ("1", levelParser.levelName);
 		PlayerPrefs.SetInt ("currency", 150);
 		Do ("tap Joy1 Fire3", "wait 1");
 		Assert.Equal ("2", levelParser.levelName);
 		Assert.Equal (50, PlayerPrefs.GetInt ("currency"));
 		Assert.Equal (2, PlayerPrefs.GetInt ("levelUnlocked"));
+	}
+
+	[Fact]
+	public void ASkipThatTheLockStopsKeepsTheCredits ()
+	{
+		Boot ("game", "10");
+		PlayerPrefs.SetInt ("currency", 100);
+		Do ("wait 2");
+		Crash ();
+		Do ("wait 1", "tap Joy1 Fire3", "wait 1");
+		Assert.Equal (0, Application.loadedLevel);
+		Assert.Equal (100, PlayerPrefs.GetInt ("currency"));
+		Assert.Equal (0, PlayerPrefs.GetInt ("levelUnlocked"));
 	}
 
 	[Fact]

@@ -97,6 +97,10 @@ public class JobTests : Play
 		Assert.Equal ("2", Text ("ziplockCount"));
 		Assert.Equal ("playingPanel", Panel);
 		Assert.Equal (1, Time.timeScale);
+		Crash ();
+		Do ("wait 1", "tap Joy1 Fire1", "wait 1");
+		Assert.Equal ("failPanel", Panel);
+		Assert.True (Manager.skipButtonGO.active);
 	}
 
 	[Fact]

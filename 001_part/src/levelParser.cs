@@ -174,7 +174,8 @@ public class levelParser : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Past the last level, or past level 10 without the main unlock, the run ends at the menu.
+	/// Loads the scene anew on the next level; past the last level, or past level 10 without the
+	/// main unlock, the run ends at the menu.
 	/// </summary>
 	public void nextLevel () {
 		var next = UnityBuiltins.parseInt (levelName) + 1 ;
@@ -183,18 +184,25 @@ public class levelParser : MonoBehaviour {
 			return;
 		}
 		levelName = "" + next ;
-		respawn () ;
+		Application.LoadLevel (Application.loadedLevel) ;
 	}
 	
+	/// <summary>
+	/// Costs 100 credits, taken only when nextLevel really moves on.
+	/// </summary>
 	public void skipLevel () {
+		var current = levelName ;
 		if (PlayerPrefs.GetInt ("currency") < 100) {
 			return;
 		}
+		nextLevel () ;
+		if (levelName == current) {
+			return;
+		}
 		PlayerPrefs.SetInt ("currency", PlayerPrefs.GetInt ("currency") - 100);
-		var next = UnityBuiltins.parseInt (levelName) + 1 ;
+		var next = UnityBuiltins.parseInt (levelName) ;
 		if (PlayerPrefs.GetInt ("levelUnlocked") < next) {
 			PlayerPrefs.SetInt ("levelUnlocked", next);
 		}
-		nextLevel () ;
 	}
 }
