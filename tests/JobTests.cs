@@ -106,9 +106,11 @@ public class JobTests : Play
 	[Fact]
 	public void PauseResumeAndBackToTheMenu ()
 	{
-		Boot ("game", "1");
+		Boot ("game", "2");
 		Do ("wait 2", "tap Joy1 System", "wait 2");
 		Assert.Equal ("pausePanel", Panel);
+		Assert.Equal ("2", Text ("pauseLevel"));
+		Assert.Equal ("Credits: 0c", Text ("pauseCredits"));
 		Assert.Equal (0, Time.timeScale);
 		Do ("tap Joy1 Fire1", "wait 2");
 		Assert.Equal ("playingPanel", Panel);

@@ -59,7 +59,10 @@ public class levelParser : MonoBehaviour {
 			}
 		}
 		var managerObject = GameObject.Find ("_manager");
-		(managerObject.GetComponent (typeof(gameplayManager)) as gameplayManager).ziplockLeft = ziplockCount ;
+		var manager = managerObject.GetComponent (typeof(gameplayManager)) as gameplayManager;
+		manager.ziplockLeft = ziplockCount ;
+		manager.lvlNumberDisplayFail.Text = manager.lvlNumberDisplayPause.Text = levelName ;
+		manager.updateCreditText () ;
 		managerObject.SendMessage ("SetCurrentLevel", levelName);
 		yield return null;
 	}
