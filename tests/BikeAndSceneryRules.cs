@@ -97,7 +97,7 @@ public class BikeAndSceneryRules : Play
 		Do ("wait 2");
 		var rear = Wheel ("rWA/B WHEEL");
 		Assert.Equal (203 / 255f, rear.goColor.g, 4);
-		Do ("touch 100 300", "wait 3");
+		Do ("touch 1200 300", "wait 50", "touch 100 300", "wait 3");
 		float pitch = rear.bikeSpeaker.pitch;
 		Do ("wait 1");
 		Assert.Equal (pitch - 0.005f, rear.bikeSpeaker.pitch, 4);

@@ -63,6 +63,8 @@ public class EditorAndMenuRules : Play
 		Assert.Equal (300, Get<editorCamera> ("editorCam").orthoSize);
 		Do ("hold Slash", "wait 200");
 		Assert.Equal (5, Get<editorCamera> ("editorCam").orthoSize);
+		Do ("mouse 450 620", "wait 1");
+		Assert.True (MainEditor.hoverGUI);
 	}
 
 	static void ToLevelSelect () { Do ("wait 2", "tap Joy1 Fire1", "wait 55"); }

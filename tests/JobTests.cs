@@ -229,7 +229,7 @@ public class JobTests : Play
 		Do ("wait 2");
 		Assert.True (Find ("nudgeButton1").active);
 		Assert.Null (Find ("flipSmall"));
-		Assert.Equal (0, Manager.buttonSample.sharedMaterial.color.a);
+		Assert.Equal (0.5f, Manager.buttonSample.sharedMaterial.color.a);
 	}
 
 	[Fact]

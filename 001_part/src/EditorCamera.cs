@@ -44,10 +44,10 @@ public class editorCamera : MonoBehaviour
     public void OnGUI()
     {
         Rect area = new Rect(400, 20, 150, 280);
-        GUILayout.BeginArea(area);
         GUI.contentColor = Color.white;
         
-        // Event mousePosition is in GUI space (top-left origin), matching the area rectangle.
+        // Event mousePosition is in GUI space (top-left origin), matching the area rectangle until
+        // BeginArea, after which it counts from the area's corner.
         if (area.Contains(Event.current.mousePosition))
         {
             EditorCursors.shouldChangeCursor = false;
@@ -58,6 +58,7 @@ public class editorCamera : MonoBehaviour
             EditorCursors.shouldChangeCursor = true;
             MainEditor.hoverGUI = false;
         }
+        GUILayout.BeginArea(area);
         
         GUILayout.EndArea();
     }

@@ -120,8 +120,8 @@ public class gameplayManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The stored transparency is applied and then overwritten with 0, so the shared material
-	/// always ends fully transparent. Being a shared material, every renderer using it changes.
+	/// The stored transparency becomes the alpha of the shared material. Being a shared material,
+	/// every renderer using it changes.
 	/// </summary>
 	public void setControlTrans () {
 		if (inEditor) {
@@ -130,10 +130,6 @@ public class gameplayManager : MonoBehaviour {
 		var tempAlpha = PlayerPrefs.GetFloat("controlsTransparency") ;
 		var tempColor = buttonSample.sharedMaterial.color ;
 		tempColor.a = tempAlpha;
-		buttonSample.sharedMaterial.color = tempColor ;
-		tempAlpha = 0 ;
-		tempColor = buttonSample.sharedMaterial.color ;
-		tempColor.a = tempAlpha ;
 		buttonSample.sharedMaterial.color = tempColor ;
 	}
 	

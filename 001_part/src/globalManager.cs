@@ -77,10 +77,9 @@ public class globalManager : MonoBehaviour {
 	}
 	
 	public void unmuteMusic () {
-		// Unmuting restores 0.5 only when muteInt is 0, even for in-level tracks that started at
-		// 0.25.
+		// Unmuting restores the volume PlayMusic gives the scene's track, only when muteInt is 0.
 		if (muteInt == 0) {
-			audio.volume = .5f ;
+			audio.volume = Application.loadedLevel == 0 ? .5f : .25f ;
 		}
 	}
 	

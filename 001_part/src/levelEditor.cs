@@ -511,7 +511,7 @@ public class levelEditor : MonoBehaviour
 		finalStream += "\r";
 		
 		existingMesh = finalStream;
-		sr.WriteLine("<level name=\"" + levelName + "\" author=\"" + levelAuthor + "\">");
+		sr.WriteLine("<level name=\"" + System.Security.SecurityElement.Escape(levelName) + "\" author=\"" + System.Security.SecurityElement.Escape(levelAuthor) + "\">");
 		sr.WriteLine(finalStream);
 		addFooter(sr);
 	}
@@ -535,7 +535,7 @@ public class levelEditor : MonoBehaviour
 		finalStream += "\r";
 		
 		existingMesh = finalStream;
-		sr.WriteLine("<level name=\"" + levelName + "\" author=\"" + levelAuthor + "\">");
+		sr.WriteLine("<level name=\"" + System.Security.SecurityElement.Escape(levelName) + "\" author=\"" + System.Security.SecurityElement.Escape(levelAuthor) + "\">");
 		sr.WriteLine(finalStream);		
 		addFooter(sr);
 	}
@@ -549,7 +549,7 @@ public class levelEditor : MonoBehaviour
 		finalStream += "\r";
 		
 		existingMesh = finalStream;
-		sr.WriteLine("<level name=\"" + levelName + "\" author=\"" + levelAuthor + "\">");
+		sr.WriteLine("<level name=\"" + System.Security.SecurityElement.Escape(levelName) + "\" author=\"" + System.Security.SecurityElement.Escape(levelAuthor) + "\">");
 		sr.WriteLine(finalStream);		
 		addFooter(sr);
 	}
@@ -579,7 +579,7 @@ public class levelEditor : MonoBehaviour
 		finalStream += "\r\t</mesh>\r";
 		
 		existingMesh = finalStream;
-		sr.WriteLine("<level name=\"" + levelName + "\" author=\"" + levelAuthor + "\">");
+		sr.WriteLine("<level name=\"" + System.Security.SecurityElement.Escape(levelName) + "\" author=\"" + System.Security.SecurityElement.Escape(levelAuthor) + "\">");
 		sr.WriteLine(finalStream);
 		addFooter(sr);
 	}

@@ -316,9 +316,9 @@ public class rubberWheel : MonoBehaviour
         while (slowing)
         {
             this.bikeSpeaker.pitch = bikeSpeaker.pitch - motorSlowRate;
-            // Once the pitch falls to -1 the engine stops and the wind-down ends, so each brake
+            // Once the pitch falls to 0 the engine stops and the wind-down ends, so each brake
             // press leads to a full stop.
-            if (bikeSpeaker.pitch <= -1)
+            if (bikeSpeaker.pitch <= 0)
             {
                 this.bikeSpeaker.Stop();
                 slowing = false;

@@ -96,8 +96,8 @@ namespace UnityEngine
 	public sealed class Event
 	{
 		public static Event current { get { return new Event (); } }
-		/// <summary>GUI space: y counts from the top.</summary>
-		public Vector2 mousePosition { get { return new Vector2 (Input.mousePosition.x, Screen.height - Input.mousePosition.y); } }
+		/// <summary>GUI space: y counts from the top, and inside a GUILayout area from the area's corner.</summary>
+		public Vector2 mousePosition { get { return new Vector2 (Input.mousePosition.x - GUI.area.x, Screen.height - Input.mousePosition.y - GUI.area.y); } }
 	}
 
 	/// <summary>Immediate-mode GUI. The host presses a button by label or types into the n-th text field of the next pass; each pass lists what it drew.</summary>
@@ -110,6 +110,7 @@ namespace UnityEngine
 		static string pressing, typing;
 		static int typingField, fields;
 		internal static int areas;
+		internal static Rect area;
 
 		internal static void Reset () { click = typeText = pressing = typing = null; typeField = 0; widgets.Clear (); areas = 0; }
 		internal static void BeginPass ()
@@ -123,6 +124,7 @@ namespace UnityEngine
 		{
 			if (areas != 0) Debug.LogError ("GUI Error: You are pushing more GUIClips than you are popping. Make sure they are balanced");
 			areas = 0;
+			area = new Rect ();
 		}
 		internal static bool Press (string label)
 		{
@@ -143,8 +145,8 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void BeginArea (Rect area) { GUI.areas++; }
-		public static void EndArea () { GUI.areas--; }
+		public static void BeginArea (Rect area) { GUI.areas++; GUI.area = area; }
+		public static void EndArea () { GUI.areas--; GUI.area = new Rect (); }
 		public static void Space (float pixels) { }
 		public static GUILayoutOption Width (float width) { return new GUILayoutOption (); }
 		public static void Label (string text) { GUI.widgets.Add (text); }
