@@ -37,7 +37,7 @@ public static class Host
 		OuyaBridge.products.Add (new OuyaBridge.Product { identifier = "mainunlock", name = "Main Unlock", priceInCents = 299 });
 
 		int data = Array.IndexOf (args, "--data");
-		Application.dataPath = Path.GetFullPath (data >= 0 ? args [data + 1] : "001_part");
+		Application.dataPath = Path.GetFullPath (data >= 0 ? args [data + 1] : "game");
 		Scenes.BuildPrefabs ();
 		Engine.AddScene (0, "Menu", Scenes.Menu);
 		Engine.AddScene (1, "Game", Scenes.Game);

@@ -14,9 +14,9 @@ public class Play : IDisposable
 	public Play ()
 	{
 		string source = AppContext.BaseDirectory;
-		while (!Directory.Exists (Path.Combine (source, "001_part", "Levels"))) source = Path.GetDirectoryName (source);
+		while (!Directory.Exists (Path.Combine (source, "game", "Levels"))) source = Path.GetDirectoryName (source);
 		Directory.CreateDirectory (Path.Combine (data, "Levels"));
-		foreach (var file in Directory.GetFiles (Path.Combine (source, "001_part", "Levels")))
+		foreach (var file in Directory.GetFiles (Path.Combine (source, "game", "Levels")))
 			File.Copy (file, Path.Combine (data, "Levels", Path.GetFileName (file)));
 	}
 
