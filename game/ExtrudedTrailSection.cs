@@ -3,9 +3,6 @@ using System;
 using UnityEngine;
 
 
-using UnityScript;
-using UnityScript.Lang;
-using Boo.Lang;
 /// <summary>
 /// One sample along a trail: a position and the transform matrix recorded there.
 /// </summary>

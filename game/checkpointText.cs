@@ -5,9 +5,6 @@ using UnityEngine;
 
 using System.Collections.Generic;
 
-using UnityScript;
-using UnityScript.Lang;
-using Boo.Lang;
 [Serializable]
 public class checkpointText : MonoBehaviour
 {

@@ -4,9 +4,6 @@ using UnityEngine;
 
 
 
-using UnityScript;
-using UnityScript.Lang;
-using Boo.Lang;
 [Serializable]
 public class cloud : MonoBehaviour
 {

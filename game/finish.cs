@@ -4,9 +4,7 @@ using UnityEngine;
 
 
 
-using UnityScript;
 using UnityScript.Lang;
-using Boo.Lang;
 [Serializable]
 public class finish : MonoBehaviour
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Boo.Lang.Runtime;
-using RuntimeServices = Boo.Lang.Runtime.RuntimeServices;
 using UnityEngine;
 
 [Serializable]
@@ -126,9 +124,5 @@ public class floppyFish : MonoBehaviour
     public virtual void OnCollisionExit(Collision collision)
     {
         grounded = false;
-    }
-
-    public virtual void Main()
-    {
     }
 }

@@ -42,8 +42,4 @@ public class nudgeEffect : MonoBehaviour
             growing = true;
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

@@ -326,8 +326,4 @@ public class rubberWheel : MonoBehaviour
             yield return null;
         }
     }
-
-    public virtual void Main()
-    {
-    }
 }

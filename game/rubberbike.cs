@@ -867,8 +867,4 @@ public class rubberbike : MonoBehaviour {
 		yield return new WaitForSeconds (nudgeCooldown);
 		nudgeCooling = false;
 	}
-
-	public virtual void Main ()
-	{
-	}
 }

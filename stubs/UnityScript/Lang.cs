@@ -1,5 +1,5 @@
 // Replacement for the UnityScript runtime: the growable Array and parseInt that the game's scripts
-// call, and the Boo namespaces that their usings name.
+// call.
 using System;
 using System.Collections.Generic;
 
@@ -47,21 +47,4 @@ namespace UnityScript.Lang
 			return negative ? -n : n;
 		}
 	}
-}
-
-namespace UnityScript
-{
-	/// <summary>Names the namespace that the scripts import; nothing in it is called.</summary>
-	internal static class Namespace { }
-}
-
-namespace Boo.Lang
-{
-	internal static class Namespace { }
-}
-
-namespace Boo.Lang.Runtime
-{
-	/// <summary>Named by a using alias only.</summary>
-	public static class RuntimeServices { }
 }
