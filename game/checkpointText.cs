@@ -19,7 +19,7 @@ public class checkpointText : MonoBehaviour
     public virtual void Start()
     {
         this.getText();
-        this.StartCoroutine_Auto(this.deploySelf());
+        this.StartCoroutine(this.deploySelf());
     }
 
     public virtual void getText()
@@ -33,14 +33,14 @@ public class checkpointText : MonoBehaviour
     public virtual System.Collections.IEnumerator deploySelf()
     {
         // The target is fixed once at start, so later movement of the object does not shift it.
-        Vector3 targetPos = (transform.position) + new Vector3(0, this.rise, 0);
-        for (; (transform.position.y) < targetPos.y; ) {
+        Vector3 targetPos = transform.position + new Vector3(0, this.rise, 0);
+        for (; transform.position.y < targetPos.y; ) {
             transform.position = new Vector3(transform.position.x, Mathf.Lerp(transform.position.y, targetPos.y, (Time.deltaTime * this.spd)), transform.position.z);
             Color color = renderer.material.color;
             color.a = Mathf.Lerp(color.a, 0f, Time.deltaTime);
             renderer.material.color = color;
             // Lerp only approaches the target, so this 0.1 threshold is what ends the loop.
-            if ((targetPos.y) - (transform.position.y) < 0.1f) {
+            if (targetPos.y - transform.position.y < 0.1f) {
                 break;
             }
             yield return null;

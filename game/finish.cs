@@ -67,7 +67,6 @@ public class finish : MonoBehaviour
 
     public virtual void Awake()
     {
-        levelParser lp = GameObject.Find("levelNode").GetComponent(typeof(levelParser)) as levelParser;
         string tmp1 = levelParser.levelName;
         // Without a saved key bestTime stays 0, which levelComplete reads as "never beaten".
         if (PlayerPrefs.HasKey("lvl" + tmp1 + "bestTime")) {
@@ -85,7 +84,6 @@ public class finish : MonoBehaviour
         }
         // Freezes gameplay while the win panel is shown.
         Time.timeScale = 0;
-        levelParser lp = GameObject.Find("levelNode").GetComponent(typeof(levelParser)) as levelParser;
         string tmp1 = levelParser.levelName;
         GameObject vbh = GameObject.Find("virtualButtonHandler");
         virtualButtonHandlerCS vbhcs;
@@ -134,10 +132,10 @@ public class finish : MonoBehaviour
         if (PlayerPrefs.GetInt("levelUnlocked") < UnityBuiltins.parseInt(tmp1) + 1) {
             PlayerPrefs.SetInt("levelUnlocked", UnityBuiltins.parseInt(tmp1) + 1);
         }
-        gamePlayManager.lvlTimeForTwitter = string.Empty + tmp3;
-        gamePlayManager.winTimeDisplay.Text = string.Empty + tmp3;
-        gamePlayManager.winBestTimeDisplay.Text = string.Empty + this.bestTimeToDisplay;
-        gamePlayManager.lvlNumberDisplay.Text = string.Empty + tmp1;
+        gamePlayManager.lvlTimeForTwitter = tmp3;
+        gamePlayManager.winTimeDisplay.Text = tmp3;
+        gamePlayManager.winBestTimeDisplay.Text = this.bestTimeToDisplay;
+        gamePlayManager.lvlNumberDisplay.Text = tmp1;
         UIPanelManager UiPanelManager = GameObject.Find("panelManger").GetComponent(typeof(UIPanelManager)) as UIPanelManager;
         UiPanelManager.BringIn("winPanel");
         GameObject.Find("FishBike(Clone)").SendMessage("SetMenuLocation", 1);

@@ -50,7 +50,7 @@ public class floppyFish : MonoBehaviour
         {
             this.audio.PlayOneShot(this.yelp2);
         }
-        UnityEngine.MonoBehaviour.print(diceRoll);
+        print(diceRoll);
         yield return null;
         // The flop loop runs only once the yelp has started and one frame has passed; each flop
         // schedules the next, so it runs for the life of the object.
@@ -59,13 +59,12 @@ public class floppyFish : MonoBehaviour
 
     public virtual IEnumerator flop()
     {
-        bool activeSwitch = true;
         // Only the first 20 flops spawn a splash and play the splash clip; later flops give only
         // the flop sound.
         if (splashCount > 0)
         {
             UnityEngine.Object.Instantiate(waterSplash, transform.position, Quaternion.identity);
-            if (!(globalManager.muteInt == 2) && !this.audio.isPlaying)
+            if (globalManager.muteInt != 2 && !this.audio.isPlaying)
             {
                 this.audio.clip = smallSplash;
                 this.audio.Play();
@@ -73,7 +72,7 @@ public class floppyFish : MonoBehaviour
             this.splashCount--;
         }
         // This toggles between the two sprites, so exactly one of them is active after each flop.
-        if (flopSprite1.active == activeSwitch)
+        if (flopSprite1.active)
         {
             flopSprite1.active = false;
             flopSprite2.active = true;

@@ -67,7 +67,7 @@ public class gameCamScript : MonoBehaviour {
 	public void dynamicZoom () {
 		// Speed is capped at 40, so targetZoom ranges from minZoom to 40/45*10 + minZoom, about
 		// 8.9 above it; at speed 20 with defaults, 20/45*10 + 14 = 18.4.
-		if (!(bikeVelocity <= 40)) {
+		if (bikeVelocity > 40) {
 			bikeSpeed = 40;
 		} else {
 			bikeSpeed = bikeVelocity;

@@ -155,12 +155,12 @@ public class gameplayManager : MonoBehaviour {
 				tempTimeTotal += tempTime2;
 			} else {
 				tempTimeTotal += 180 ;
-				print ("added default value "+180+" to total time");
+				print ("added default value 180 to total time");
 			}
 		}
 		tempTimeTotal = tempTimeTotal * 100;
 		GameCenterBinding.reportScore((long)tempTimeTotal, "TW_bestTime_total");
-		print ("updated Lite leaderboards "+1+"-"+9+" with time "+tempTimeTotal);
+		print ("updated Lite leaderboards 1-9 with time "+tempTimeTotal);
 	}
 	
 	/// <summary>
@@ -198,8 +198,7 @@ public class gameplayManager : MonoBehaviour {
 			return;
 		}
 		EZGUITimer = EZGUIObject.GetComponent (typeof(SpriteText)) as SpriteText;
-		var EZGUIObject2 = GameObject.Find ("ziplockCount");
-		EZGUIziplock = EZGUIObject2.GetComponent (typeof(SpriteText)) as SpriteText;
+		EZGUIziplock = GameObject.Find ("ziplockCount").GetComponent (typeof(SpriteText)) as SpriteText;
 
 		globManager = GameObject.Find ("globalManager").GetComponent (typeof(globalManager)) as globalManager;
 
@@ -316,7 +315,7 @@ public class gameplayManager : MonoBehaviour {
 			timeTaken = Time.time - timerOffset ;
 			timeToDisplay = FormatTime (timeTaken);
 			if (EZGUITimer) {
-				EZGUITimer.Text = "" + timeToDisplay;
+				EZGUITimer.Text = timeToDisplay;
 				EZGUIziplock.Text = "" + ziplockLeft ;
 			}
 		}

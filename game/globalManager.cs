@@ -60,7 +60,7 @@ public class globalManager : MonoBehaviour {
 		// quarter volume.
 		if (Application.loadedLevel == 0) {
 			audio.volume = .5f ;
-			audio.clip = Resources.Load("music/"+"menu", typeof(AudioClip)) as AudioClip;
+			audio.clip = Resources.Load("music/menu", typeof(AudioClip)) as AudioClip;
 		} else {
 			PlayRandomMusic () ;
 		}

@@ -66,8 +66,7 @@ public class levelEditor : MonoBehaviour
 
 	public void Awake(){
 		/// build links to scripts
-		var levelParserScrTemp = GameObject.Find("levelNode");
-		levelParserScr = levelParserScrTemp.GetComponent(typeof(levelParser)) as levelParser;
+		levelParserScr = GameObject.Find("levelNode").GetComponent(typeof(levelParser)) as levelParser;
 	}
 	
 	///call to empty the level and re-read the file
@@ -96,10 +95,8 @@ public class levelEditor : MonoBehaviour
 	
 	public void Start () {
 		SetLine();
-		var nextLineTemp = GameObject.Find("nextLine");
-		nextLine = nextLineTemp.GetComponent(typeof(LineRenderer)) as LineRenderer;
-		var lastLineTemp = GameObject.Find("lastLine");
-		lastLine = lastLineTemp.GetComponent(typeof(LineRenderer)) as LineRenderer;
+		nextLine = GameObject.Find("nextLine").GetComponent(typeof(LineRenderer)) as LineRenderer;
+		lastLine = GameObject.Find("lastLine").GetComponent(typeof(LineRenderer)) as LineRenderer;
 	}
 	
 	public void SetLine () {
@@ -379,8 +376,7 @@ public class levelEditor : MonoBehaviour
 					var selectedMeshScr = selectedMesh.GetComponent(typeof(meshNodeScript)) as meshNodeScript;
 					var meshID = selectedMeshScr.meshID;
 					if(GUILayout.Button("Del Selected Mesh "+meshID, GUILayout.Width(150))){
-						var delMeshNum = selectedMeshScr.meshID;
-						unwriteMesh(delMeshNum);
+						unwriteMesh(meshID);
 						Destroy(selectedMesh);
 					}
 				}
@@ -418,7 +414,7 @@ public class levelEditor : MonoBehaviour
 				// Matches only the literal line for mesh ID 0 indented by two spaces or one tab;
 				// once seen, every later line is dropped, so the footer mesh and anything after it
 				// never enter existingMesh.
-				if(line+"" == "  <mesh ID=\"0\">" || line+"" == "\t<mesh ID=\"0\">"){ 
+				if(line == "  <mesh ID=\"0\">" || line == "\t<mesh ID=\"0\">"){ 
 					//this allows us to stop at the mesh id0
 					print("bamwam"); bam = true;
 				}
@@ -446,22 +442,20 @@ public class levelEditor : MonoBehaviour
 	
 	public Vector3[] makeBuiltInArray(){
 		//build the array of 3d points for the mesh outline
-		int arrLength = linePoints2Build.length;
-		Vector3[] tempVect3Array = new Vector3[arrLength];
-		tempVect3Array = linePoints2Build.ToBuiltin(typeof(Vector3)) as Vector3[];
+		Vector3[] tempVect3Array = linePoints2Build.ToBuiltin(typeof(Vector3)) as Vector3[];
 		return tempVect3Array;
 	}
 	
 	public void unwriteMesh(int deleteMeshID){
 		//unwrite the mesh!
-		var xmlDoc = new XmlDocument() as XmlDocument;
+		var xmlDoc = new XmlDocument();
 		xmlDoc.XmlResolver = null;
         xmlDoc.Load("file://" + Application.dataPath + "/Levels/" + editorLevelName + ".xml");        
  		var nodeToDel = xmlDoc.DocumentElement;
  
         // Looks for a mesh whose meshID child equals the ID, e.g. mesh[meshID="3"]. If nothing
         // matches, fileChange is null and RemoveChild throws before the save.
-        var fileChange = nodeToDel.SelectSingleNode("/level/mesh[meshID=\"" + deleteMeshID + "\"]") as XmlNode;
+        var fileChange = nodeToDel.SelectSingleNode("/level/mesh[meshID=\"" + deleteMeshID + "\"]");
         nodeToDel.RemoveChild(fileChange);
         
         print(Application.dataPath);
@@ -568,9 +562,7 @@ public class levelEditor : MonoBehaviour
 		finalStream += "\r\t\t<meshID>" + meshCount + "</meshID>";
 		
 		//build new xml string from array
-		int arrLength = newVertices2D.length;
-		Vector2[] tempVect2Array = new Vector2[arrLength];
-		tempVect2Array = newVertices2D.ToBuiltin(typeof(Vector2)) as Vector2[];
+		Vector2[] tempVect2Array = newVertices2D.ToBuiltin(typeof(Vector2)) as Vector2[];
 
 		for(int i=0;i<newVertices2D.length;i++){
 			finalStream += "\r\t\t<vert xloc=\"" + tempVect2Array[i].x + "\" yloc=\"" + tempVect2Array[i].y + "\"/>";

@@ -71,10 +71,10 @@ public class rubberWheel : MonoBehaviour
             // rate; only the rear wheel drives.
             this.thisRigidbody.AddRelativeTorque(Vector3.up * motorInput * motorVal * Time.deltaTime);
         }
-        if (!(motorInput <= 0))
+        if (motorInput > 0)
         {
             moreLight();
-            if ((bool)this.bikeSpeaker && !this.bikeSpeaker.isPlaying && globalManager.muteInt < 2)
+            if (this.bikeSpeaker && !this.bikeSpeaker.isPlaying && globalManager.muteInt < 2)
             {
                 this.bikeSpeaker.Play();
             }
@@ -85,7 +85,7 @@ public class rubberWheel : MonoBehaviour
     {
         isBraking = true;
         lessLight();
-        if ((bool)this.bikeSpeaker && !slowing)
+        if (this.bikeSpeaker && !slowing)
         {
             slowing = true;
             StartCoroutine(slowMotor());
@@ -94,11 +94,11 @@ public class rubberWheel : MonoBehaviour
 
     public virtual void easeOutVolume()
     {
-        if (!(bool)this.bikeSpeaker)
+        if (!this.bikeSpeaker)
         {
             return;
         }
-        if (!(bikeSpeaker.volume <= 0))
+        if (bikeSpeaker.volume > 0)
         {
             // The volume falls at 0.125 per second and rises at 1 per second, so fading out takes
             // about eight times as long as fading in.
@@ -108,7 +108,7 @@ public class rubberWheel : MonoBehaviour
 
     public virtual void easeInVolume()
     {
-        if (!(bool)this.bikeSpeaker)
+        if (!this.bikeSpeaker)
         {
             return;
         }
@@ -117,11 +117,11 @@ public class rubberWheel : MonoBehaviour
 
     public virtual void moreLight()
     {
-        if ((bool)this.powerLight)
+        if (this.powerLight)
         {
             // The intensity climbs in steps of 0.05 until it passes 2, and falls until it drops
             // below 0.5, so it can end just outside either limit.
-            if (!(powerLight.intensity > 2))
+            if (powerLight.intensity <= 2)
             {
                 this.powerLight.intensity = powerLight.intensity + lightChangeRate;
             }
@@ -134,9 +134,9 @@ public class rubberWheel : MonoBehaviour
 
     public virtual void lessLight()
     {
-        if ((bool)this.powerLight)
+        if (this.powerLight)
         {
-            if (!(powerLight.intensity < 0.5f))
+            if (powerLight.intensity >= 0.5f)
             {
                 this.powerLight.intensity = powerLight.intensity - lightChangeRate;
             }
@@ -158,13 +158,13 @@ public class rubberWheel : MonoBehaviour
     public virtual void accelerateSound()
     {
         moreLight();
-        if ((bool)this.bikeSpeaker)
+        if (this.bikeSpeaker)
         {
             if (!this.bikeSpeaker.isPlaying && globalManager.muteInt < 2)
             {
                 this.bikeSpeaker.Play();
             }
-            if (!(bikeSpeaker.volume >= 1))
+            if (bikeSpeaker.volume < 1)
             {
                 easeInVolume();
             }
@@ -174,7 +174,7 @@ public class rubberWheel : MonoBehaviour
     public virtual void decelerate()
     {
         lessLight();
-        if ((bool)this.bikeSpeaker && bikeSpeaker.isPlaying)
+        if (this.bikeSpeaker && bikeSpeaker.isPlaying)
         {
             easeOutVolume();
         }
@@ -218,7 +218,7 @@ public class rubberWheel : MonoBehaviour
     {
         // Below 3 units/s the skid sound stops; above it, the sound plays only while braking and
         // only if no wheel has started it already.
-        if (!(this.rigidbody.velocity.magnitude >= 3))
+        if (this.rigidbody.velocity.magnitude < 3)
         {
             if (this.audio.isPlaying)
             {
@@ -302,7 +302,7 @@ public class rubberWheel : MonoBehaviour
         }
         if (isRear && !slowing)
         {
-            if (!(bool)this.bikeSpeaker)
+            if (!this.bikeSpeaker)
             {
                 return;
             }

@@ -312,9 +312,8 @@ public class rubberbike : MonoBehaviour {
 		levelScript = GameObject.Find ("levelNode").GetComponent (typeof(levelParser)) as levelParser;
 			
 		//Ensure that the loading screen is deactivated, but only if this is not a test level (called via in-game editor)
-		bool ac = true;
 		// The loading screen is hidden only outside preload.
-		if (loadScreen && !preload && loadScreen.active == ac) {
+		if (loadScreen && !preload && loadScreen.active) {
 			loadScreen.active = false;
 		}
 			
@@ -851,8 +850,8 @@ public class rubberbike : MonoBehaviour {
 	{
 		rubberWheelScript1 = transform.Find ("fWA/F WHEEL/Wheel").GetComponent (typeof(rubberWheel)) as rubberWheel;
 		rubberWheelScript2 = transform.Find ("rWA/B WHEEL/Wheel").GetComponent (typeof(rubberWheel)) as rubberWheel;
-		bodyMat = transform.Find ("nudgie/bodySprite").renderer.material as Material;
-		bowlMat = transform.Find ("nudgie/fishBowl/fishGO/bowlFish").renderer.material as Material;
+		bodyMat = transform.Find ("nudgie/bodySprite").renderer.material;
+		bowlMat = transform.Find ("nudgie/fishBowl/fishGO/bowlFish").renderer.material;
 	}
 
 	public virtual void unfreezeJoints ()

@@ -139,7 +139,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		public Coroutine StartCoroutine (IEnumerator routine) { return Engine.StartCoroutine (this, routine); }
-		public Coroutine StartCoroutine_Auto (IEnumerator routine) { return StartCoroutine (routine); }
 		public void InvokeRepeating (string methodName, float time, float repeatRate)
 		{
 			Engine.invokes.Add (new Engine.Invocation { owner = this, method = methodName, next = Time.time + time, rate = repeatRate });
