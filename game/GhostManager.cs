@@ -104,18 +104,18 @@ public class GhostManager : MonoBehaviour {
 	public void SaveRecording(){
 		
 		// Only body positions are saved; angles and wheel paths are kept in memory only.
-		Vector2[] recordingTest = new Vector2[activeBodyPositions.Count];
+		Vector2[] recording = new Vector2[activeBodyPositions.Count];
 		
 		//saves the whole record
 		for(int Iterator = 0; Iterator < activeBodyPositions.Count; Iterator++){
-			recordingTest[Iterator] = activeBodyPositions[Iterator];
+			recording[Iterator] = activeBodyPositions[Iterator];
 		}
 		
 		//save record version number (1)
 		PlayerPrefs.SetString("Level" + currentLevelName + "GhostName", OuyaBridge.activeGamerUuid);
 		
 		PlayerPrefs.SetFloat("Level" + currentLevelName + "GhostVersion", 1f);
-		PlayerPrefsX.SetVector2Array("Level" + currentLevelName + "GhostRecording", recordingTest);
+		PlayerPrefsX.SetVector2Array("Level" + currentLevelName + "GhostRecording", recording);
 		
 	}
 	

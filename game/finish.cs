@@ -67,10 +67,10 @@ public class finish : MonoBehaviour
 
     public virtual void Awake()
     {
-        string tmp1 = levelParser.levelName;
+        string levelName = levelParser.levelName;
         // Without a saved key bestTime stays 0, which levelComplete reads as "never beaten".
-        if (PlayerPrefs.HasKey("lvl" + tmp1 + "bestTime")) {
-            this.bestTime = PlayerPrefs.GetFloat("lvl" + tmp1 + "bestTime");
+        if (PlayerPrefs.HasKey("lvl" + levelName + "bestTime")) {
+            this.bestTime = PlayerPrefs.GetFloat("lvl" + levelName + "bestTime");
         }
     }
 
@@ -84,7 +84,7 @@ public class finish : MonoBehaviour
         }
         // Freezes gameplay while the win panel is shown.
         Time.timeScale = 0;
-        string tmp1 = levelParser.levelName;
+        string levelName = levelParser.levelName;
         GameObject vbh = GameObject.Find("virtualButtonHandler");
         virtualButtonHandlerCS vbhcs;
         if (vbh) {
@@ -92,8 +92,8 @@ public class finish : MonoBehaviour
             vbhcs.resetBools();
         }
         gameplayManager gamePlayManager = GameObject.Find("_manager").GetComponent(typeof(gameplayManager)) as gameplayManager;
-        float tmp2 = gamePlayManager.timeTaken;
-        string tmp3 = gamePlayManager.timeToDisplay;
+        float timeTaken = gamePlayManager.timeTaken;
+        string timeToDisplay = gamePlayManager.timeToDisplay;
         // Below 1000 the reward is +5, so the total can pass 1000 slightly (998 becomes 1003). At
         // 1000 or more it is set back to 1000.
         if (PlayerPrefs.GetInt("currency") < 1000) {
@@ -108,34 +108,34 @@ public class finish : MonoBehaviour
         // A zero best time means first completion: store this run, save its recording and post it
         // to the leaderboard.
         if (this.bestTime == 0) {
-            this.bestTime = tmp2;
-            PlayerPrefs.SetFloat("lvl" + tmp1 + "bestTime", tmp2);
-            this.bestTimeToDisplay = tmp3;
+            this.bestTime = timeTaken;
+            PlayerPrefs.SetFloat("lvl" + levelName + "bestTime", timeTaken);
+            this.bestTimeToDisplay = timeToDisplay;
             gamePlayManager.showNewBestIcon();
             GameObject.Find("_manager").SendMessage("SaveRecording");
-            gamePlayManager.updateLeaderboards(UnityBuiltins.parseInt(tmp1));
+            gamePlayManager.updateLeaderboards(UnityBuiltins.parseInt(levelName));
             print("first time beating lvl! " + this.bestTimeToDisplay);
         } else {
-            if (this.bestTime > tmp2) {
-                this.bestTime = tmp2;
+            if (this.bestTime > timeTaken) {
+                this.bestTime = timeTaken;
                 this.bestTimeToDisplay = gamePlayManager.FormatTime(this.bestTime);
-                PlayerPrefs.SetFloat("lvl" + tmp1 + "bestTime", tmp2);
+                PlayerPrefs.SetFloat("lvl" + levelName + "bestTime", timeTaken);
                 print("new best time! " + this.bestTimeToDisplay);
-                GameObject.Find("_manager").SendMessage("SaveRecording", tmp1);
+                GameObject.Find("_manager").SendMessage("SaveRecording", levelName);
                 gamePlayManager.showNewBestIcon();
-                gamePlayManager.updateLeaderboards(UnityBuiltins.parseInt(tmp1));
+                gamePlayManager.updateLeaderboards(UnityBuiltins.parseInt(levelName));
             } else {
                 this.bestTimeToDisplay = gamePlayManager.FormatTime(this.bestTime);
                 gamePlayManager.hideNewBestIcon();
             }
         }
-        if (PlayerPrefs.GetInt("levelUnlocked") < UnityBuiltins.parseInt(tmp1) + 1) {
-            PlayerPrefs.SetInt("levelUnlocked", UnityBuiltins.parseInt(tmp1) + 1);
+        if (PlayerPrefs.GetInt("levelUnlocked") < UnityBuiltins.parseInt(levelName) + 1) {
+            PlayerPrefs.SetInt("levelUnlocked", UnityBuiltins.parseInt(levelName) + 1);
         }
-        gamePlayManager.lvlTimeForTwitter = tmp3;
-        gamePlayManager.winTimeDisplay.Text = tmp3;
+        gamePlayManager.lvlTimeForTwitter = timeToDisplay;
+        gamePlayManager.winTimeDisplay.Text = timeToDisplay;
         gamePlayManager.winBestTimeDisplay.Text = this.bestTimeToDisplay;
-        gamePlayManager.lvlNumberDisplay.Text = tmp1;
+        gamePlayManager.lvlNumberDisplay.Text = levelName;
         UIPanelManager UiPanelManager = GameObject.Find("panelManger").GetComponent(typeof(UIPanelManager)) as UIPanelManager;
         UiPanelManager.BringIn("winPanel");
         GameObject.Find("FishBike(Clone)").SendMessage("SetMenuLocation", 1);

@@ -72,13 +72,13 @@ public class levelEditor : MonoBehaviour
 	///call to empty the level and re-read the file
 	public void refreshLevel(){
 		print("refreshing level");
-		clearLlevel();
+		clearLevel();
 		levelParser.levelName = editorLevelName;
 		StartCoroutine(levelParserScr.readFile());
 	}
 	
 	///empty all the game objects with the exception of the levelnode
-	public void clearLlevel(){
+	public void clearLevel(){
 		//clear out all the game objects to make room for the new mfn elements
 		Transform[] dynamicList = levelParserScr.gameObject.GetComponentsInChildren<Transform>();
 				
@@ -409,16 +409,16 @@ public class levelEditor : MonoBehaviour
 			var sr = System.IO.File.OpenText(Application.dataPath + "/Levels/" + editorLevelName + ".xml");
 			string finalString = "";
 			var line = sr.ReadLine();
-			bool bam = false;
+			bool pastFooter = false;
 			while(line != null){
 				// Matches only the literal line for mesh ID 0 indented by two spaces or one tab;
 				// once seen, every later line is dropped, so the footer mesh and anything after it
 				// never enter existingMesh.
 				if(line == "  <mesh ID=\"0\">" || line == "\t<mesh ID=\"0\">"){ 
 					//this allows us to stop at the mesh id0
-					print("bamwam"); bam = true;
+					print("bamwam"); pastFooter = true;
 				}
-				if(!bam){
+				if(!pastFooter){
 					// Every level header is dropped, whatever names it carries; shape IDs go on
 					// from the highest already in the level.
 					if(line.Trim().StartsWith("<meshID>")){ meshCount = Mathf.Max(meshCount, UnityBuiltins.parseInt(line.Trim().Substring(8))); }

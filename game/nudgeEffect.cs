@@ -31,13 +31,12 @@ public class nudgeEffect : MonoBehaviour
         {
             this.transform.localScale = transform.localScale - new Vector3(deltaScale, 0, deltaScale);
         }
-        // The limits 0.6 and 0.2 are written in directly, so maxScale and minScale do not control
-        // them; the scale can overshoot a limit by one step before it turns.
-        if (!(this.transform.localScale.x <= 0.6f))
+        // The scale can overshoot a limit by one step before it turns.
+        if (this.transform.localScale.x > maxScale)
         {
             growing = false;
         }
-        if (!(this.transform.localScale.x >= 0.2f))
+        if (this.transform.localScale.x < minScale)
         {
             growing = true;
         }
